@@ -1,0 +1,17 @@
+namespace FreezeEverything
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            // Disposing the game releases its graphics and content once Run returns.
+            using (FreezeEverything game = new FreezeEverything())
+            {
+                game.Run();
+            }
+        }
+    }
+}
