@@ -35,10 +35,10 @@ namespace FreezeEverything
         Texture2D backgroundScreen;
 
         /// <summary>
-        /// One-shot timer that moves on automatically five seconds after the screen is built, even
-        /// if OK is never pressed.
+        /// Time left before the screen moves on by itself, even if OK is never pressed. It counts
+        /// down in Update, so the next screen is added on the game thread.
         /// </summary>
-        System.Threading.Timer advanceTimer;
+        TimeSpan advanceTime = TimeSpan.FromSeconds(5.0);
 
         /// <summary>
         /// Set on the first advance so the timer callback and the OK handler cannot both push a
@@ -58,9 +58,6 @@ namespace FreezeEverything
             this.gameProgress = gameProgress;
 
             TransitionOffTime = TimeSpan.FromSeconds(3.0);
-            // A period of -1 ms disables repeating, so the callback fires once; it runs on a
-            // thread-pool thread, not the game thread.
-            advanceTimer = new System.Threading.Timer(advanceToNext, null, TimeSpan.FromSeconds(5.0), TimeSpan.FromMilliseconds(-1));
 
             this.IsPopup = false;
 
@@ -87,10 +84,8 @@ namespace FreezeEverything
         {
             base.UnloadContent();
 
-            // The texture came from the shared content manager, so disposing it here also affects
-            // any other holder of that asset.
-            backgroundScreen.Dispose();
-
+            // The texture belongs to the shared content manager, which keeps it for the next
+            // ending, so it is only let go here.
             backgroundScreen = null;
         }
         #endregion
@@ -114,9 +109,6 @@ namespace FreezeEverything
                 return;
 
             isAdvancing = true;
-
-            // Disables the timer so it cannot fire after a manual advance.
-            advanceTimer.Change(TimeSpan.FromMilliseconds(-1), TimeSpan.FromMilliseconds(-1));
 
             // Only Esko's ending leads to the credits; the other player types return straight to
             // the main menu.
@@ -157,6 +149,15 @@ namespace FreezeEverything
         }
 
         #endregion
+
+        public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
+        {
+            base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+
+            advanceTime -= gameTime.ElapsedGameTime;
+            if (advanceTime <= TimeSpan.Zero)
+                advanceToNext(null);
+        }
 
         #region Draw
 

@@ -3,10 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using FreezeEverything.Game;
 using FreezeEverything.View;
 
@@ -15,7 +12,7 @@ namespace FreezeEverything
     /// <summary>
     /// This is the main type for your game
     /// </summary>
-    public class FreezeEverything : Microsoft.Xna.Framework.Game
+    public class FreezeEverythingGame : Microsoft.Xna.Framework.Game
     {
         const int TargetFrameRate = 60;
         const int BackBufferWidth = 1280;
@@ -28,7 +25,7 @@ namespace FreezeEverything
         public static GraphicsDeviceManager GraphicsManager;
         private bool onMainMenuScreen = false;
 
-        public FreezeEverything()
+        public FreezeEverythingGame()
         {
             graphics = new GraphicsDeviceManager(this);
             graphics.PreferredBackBufferWidth = BackBufferWidth;

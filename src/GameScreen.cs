@@ -23,9 +23,9 @@ namespace FreezeEverything
         TimeSpan transitionOnTime = TimeSpan.Zero;
         TimeSpan transitionOffTime = TimeSpan.Zero;
 
-        float transitionPosition;
+        float transitionPosition = 1;
         /// <summary>
-        /// New screens start transitioning on, from TransitionPosition 0.
+        /// New screens start transitioning on, from TransitionPosition 1 (fully off).
         /// </summary>
         ScreenState screenState = ScreenState.TransitioningOn;
         bool isExiting = false;

@@ -1,5 +1,4 @@
 using FreezeEverything.Actors;
-using FreezeEverything.Actors.Baddies;
 using FreezeEverything.Game;
 using FreezeEverything.Model;
 using System;
@@ -10,7 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using FarseerPhysics;
-using FreezeEverything.Actors.Items;
 
 namespace FreezeEverything
 {

@@ -25,16 +25,19 @@ namespace FreezeEverything
         public MainMenuScreen() : base("")
         {
             MenuEntry playGameMenuEntry = new MenuEntry("START");
+            MenuEntry passwordMenuEntry = new MenuEntry("PASSWORD");
             MenuEntry optionsMenuEntry = new MenuEntry("CREDITS");
             MenuEntry exitMenuEntry = new MenuEntry("EXIT");
 
             playGameMenuEntry.Selected += PlayGameMenuEntrySelected;
+            passwordMenuEntry.Selected += PasswordMenuEntry_Selected;
             optionsMenuEntry.Selected += OptionsMenuEntrySelected;
             // Exit does not quit directly; it goes through OnCancel, which only raises the
             // confirmation prompt.
             exitMenuEntry.Selected += OnCancel;
 
             MenuEntries.Add(playGameMenuEntry);
+            MenuEntries.Add(passwordMenuEntry);
             MenuEntries.Add(optionsMenuEntry);
             MenuEntries.Add(exitMenuEntry);
 
@@ -89,7 +92,7 @@ namespace FreezeEverything
             this.ScreenManager.AddScreen(new PasswordScreen(this), e.PlayerIndex);
         }
 
-        public void SetPlayerType(PlayerType playerType, string newLevelCode)
+        public void SetPlayerType(PlayerType playerType, string newLevelCode = null)
         {
             if(playerType != currentPlayerType)
             {

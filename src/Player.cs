@@ -11,7 +11,6 @@ using FarseerPhysics;
 using FreezeEverything.Actors;
 using Microsoft.Xna.Framework.Input;
 using FreezeEverything.Game;
-using FreezeEverything.Collision;
 using FreezeEverything.Model;
 using ProjectMercury;
 namespace FreezeEverything
@@ -183,8 +182,8 @@ namespace FreezeEverything
                 Enemy enemy = fixtureB.Body.UserData as Enemy;
                 if (enemy.IsFrozen)
                 {
-                    //just kick the frozen enemy
-                    if (enemy.Position.Y > Bounds.Top)
+                    // Just kick the frozen enemy, unless the player stands on top of it.
+                    if (enemy.Position.Y > Bounds.Bottom)
                     {
                         enemy.OnEnemyKilled(this);
                     }

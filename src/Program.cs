@@ -8,7 +8,7 @@ namespace FreezeEverything
         static void Main(string[] args)
         {
             // Disposing the game releases its graphics and content once Run returns.
-            using (FreezeEverything game = new FreezeEverything())
+            using (FreezeEverythingGame game = new FreezeEverythingGame())
             {
                 game.Run();
             }

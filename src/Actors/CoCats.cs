@@ -20,6 +20,15 @@ namespace FreezeEverything.Actors
         public const Category GemsNStuff = Category.Cat7;
         public const Category PassThroughTiles = Category.Cat8;
         public const Category BigIce = Category.Cat9;
+        public const Category Walls = Tiles;
+        public const Category Scenery = Tiles | PassThroughTiles;
+        public const Category Interactive = Fruits;
+        public const Category IceCube = GemsNStuff;
+        public const Category Pitchfork = EnemyAttacks;
+        /// <summary>
+        /// What the enemies' shots hit, as the fireballs' masks give it: players and their attacks.
+        /// </summary>
+        public const Category Bullets = Player | PlayerAttacks;
 
         /// <summary>
         /// ORs the given categories into one mask; with no arguments the result is Nothing.

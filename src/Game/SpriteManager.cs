@@ -130,10 +130,11 @@ namespace FreezeEverything.Game
             // Throws KeyNotFoundException if the sound lists have not been loaded, because the
             // cache is filled only by loadSoundList.
             SoundEffectInstance instance = soundInstanceCache[sound];
-            if(instance.State == SoundState.Playing)
+            if(withTracking || instance.State == SoundState.Playing)
             {
-                // The cached instance is busy, so a fresh instance lets the same sound overlap
-                // itself instead of restarting.
+                // The cached instance is busy, or the sound is tracked and will be disposed by
+                // UnloadTempSounds, so a fresh instance lets the same sound overlap itself instead
+                // of restarting.
                 instance = soundCache[sound].CreateInstance();
                 instance.IsLooped = false;
                 instance.Play();
@@ -143,6 +144,8 @@ namespace FreezeEverything.Game
                 // Calling Play on the stopped cached instance restarts it from the beginning.
                 instance.Play();
             }
+            if (withTracking)
+                trackedSounds.Add(instance);
             return instance;
         }
 

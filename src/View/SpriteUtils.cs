@@ -65,12 +65,13 @@ namespace FreezeEverything.View
             transitionPercentage = MathUtils.Clamp(transitionPercentage, 0f, 1f);
             float  otherTransitionPercentage = 1 - transitionPercentage;
             float  targetAlpha = baseColor.A * transitionPercentage + targetColor.A * otherTransitionPercentage;
-            // Channels are multiplied by the blended alpha, giving premultiplied colour.
+            // Channels are multiplied by the blended alpha, giving premultiplied colour; both are on
+            // the 0-255 scale, so the product is brought back to 0-1 for the float constructor.
             float  r = (baseColor.R * transitionPercentage + targetColor.R * otherTransitionPercentage) * targetAlpha;
             float  g = (baseColor.G * transitionPercentage + targetColor.G * otherTransitionPercentage) * targetAlpha;
             float  b = (baseColor.B * transitionPercentage + targetColor.B * otherTransitionPercentage) * targetAlpha;
 
-            return new Color(r, g, b, targetAlpha);
+            return new Color(r / 65025f, g / 65025f, b / 65025f, targetAlpha / 255f);
 
         }
 

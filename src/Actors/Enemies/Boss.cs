@@ -10,7 +10,6 @@ using FarseerPhysics.Collision;
 using FarseerPhysics.Common;
 using FarseerPhysics.Common.Decomposition;
 using FreezeEverything.Model;
-using FreezeEverything.Helpers;
 using FreezeEverything.Game;
 using FreezeEverything.Actors.Props;
 using FreezeEverything.Actors.Projectiles;
@@ -18,7 +17,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Storage;
 
 namespace FreezeEverything.Actors.Enemies
 {

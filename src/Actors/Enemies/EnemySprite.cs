@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -106,7 +105,7 @@ namespace FreezeEverything.Actors.Enemies {
 
             // Facing comes only from the model's direction, so the art must face right when
             // unflipped.
-            SpriteEffects flip = enemyModel.Direction == Direction.Left ? SpriteEffects.FlipHorizontally : SpriteEffects.None;
+            SpriteEffects flip = enemyModel.Direction == ActorDirection.Left ? SpriteEffects.FlipHorizontally : SpriteEffects.None;
             Animation    animation;
             Color color = enemyModel.Color;
 

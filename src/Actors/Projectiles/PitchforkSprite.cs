@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using FreezeEverything.View;
 using FreezeEverything.Model;
-using FreezeEverything.Actors.Enemies.BossSprite;
+using static FreezeEverything.Actors.Enemies.BossSprite;
 
 namespace FreezeEverything.Actors.Projectiles
 {

@@ -26,7 +26,7 @@ namespace FreezeEverything.Actors.Props
         public PlayerType PlayerType { get; set; }
 
         public FruitLoot(World physicsWorld, Vector2 position, PlayerType playerType)
-            : base(physicsWorld, position, FruitLootVertices)
+            : base(physicsWorld, position, FruitLootVertices, 1f)
         {
             // Next's upper bound is exclusive, so FruitType is one of 1 to 6.
             Int32 num = rand.Next(1, 7);

@@ -41,7 +41,7 @@ namespace FreezeEverything.View.Level
             double opacityBegin = elapsedTime.TotalSeconds - 2;
             if (opacityBegin > 0)
             {
-                c = SpriteUtils.BlendColors(c, Color.Transparent, (float)opacityBegin);
+                c = SpriteUtils.BlendColors(c, Color.Transparent, 1f - (float)opacityBegin);
             }
 
             if (GameplayScreen.PointsFont != null)
