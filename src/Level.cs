@@ -38,7 +38,7 @@ namespace FreezeEverything
         /// </summary>
         static readonly Vector2 Gravity = new Vector2(0, -20f);
         const float SmallEnemyScale = 0.7f;
-        const float KickSpeed = 10.5f;
+        const float KickSpeed = 12f;
         static readonly TimeSpan CorpseTime = TimeSpan.FromSeconds(1.5);
         static readonly Random random = new Random();
 

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using FreezeEverything.Actors;
+using FreezeEverything.Model;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -55,6 +58,21 @@ namespace FreezeEverything.Tests
             Run(1 / 60.0);
         }
 
+        /// <summary>
+        /// Holds the keys down for the given time, as a player keeps them pressed.
+        /// </summary>
+        internal void Hold(double seconds, params Keys[] keys)
+        {
+            InputState input = new InputState();
+            input.CurrentKeyboardStates[0] = new KeyboardState(keys);
+            for (double t = 0; t < seconds; t += 1 / 60.0)
+            {
+                TopScreen.HandleInput(input);
+                input.LastKeyboardStates[0] = input.CurrentKeyboardStates[0];
+                Run(1 / 60.0);
+            }
+        }
+
         internal void PressButton(PlayerIndex pad, Buttons button)
         {
             InputState input = new InputState();
@@ -75,16 +93,48 @@ namespace FreezeEverything.Tests
             Run(1);
             return menu;
         }
+
+        /// <summary>
+        /// Starts a game at the given level code as the menu's START does.
+        /// </summary>
+        internal GameplayScreen Play(PlayerType playerType, string levelCode)
+        {
+            ShowMenu();
+            GameplayScreen gameplay = new GameplayScreen(playerType, PlayerIndex.One);
+            gameplay.GameProgress.CurrentLevel = levelCode;
+            LoadingScreen.Load(Screens, true, PlayerIndex.One, gameplay);
+            Run(1.5);
+            return gameplay;
+        }
+
+        internal Level LevelOf(GameplayScreen gameplay)
+        {
+            return GameFixture.Field<Level>(gameplay, "level");
+        }
+
+        internal List<IModelable> Models(GameplayScreen gameplay)
+        {
+            return GameFixture.Field<List<IModelable>>(LevelOf(gameplay), "models");
+        }
+
+        internal Player PlayerOne(GameplayScreen gameplay)
+        {
+            return Models(gameplay).OfType<Player>().First();
+        }
     }
 
     public class GameFixture : IDisposable
     {
         public TestGame Game { get; private set; }
+        internal Type[] FirstScreens, ScreensAtTenSeconds;
 
         public GameFixture()
         {
             Game = new TestGame();
             Game.RunOneFrame();
+            FirstScreens = Game.Screens.GetScreens().Select(s => s.GetType()).ToArray();
+            Game.Run(11.5);
+            ScreensAtTenSeconds = Game.Screens.GetScreens().Select(s => s.GetType()).ToArray();
         }
 
         public void Dispose()
