@@ -227,7 +227,7 @@ namespace FreezeEverything.Tests
             boss.ThrowFireAttackState = AttackState.AttackStarted;
             boss.PitchforkAttackState = AttackState.AttackStarted;
             game.Run(1 / 60.0);
-            Assert.True(game.Models(gameplay).Any(m => m is BigFireBall || m is MiniFireBall));
+            Assert.Contains(game.Models(gameplay), m => m is BigFireBall || m is MiniFireBall);
             Pitchfork pitchfork = game.Models(gameplay).OfType<Pitchfork>().Single();
             Assert.Equal(AttackState.AttackEnded, boss.PitchforkAttackState);
 

@@ -83,8 +83,6 @@ namespace FreezeEverything.Tests
             game.Press(Keys.B);
             Assert.False(GameFixture.Field<bool>(menu, "confirmExitGame"));
 
-            bool quit = false;
-            EventHandler<EventArgs> onExiting = (sender, e) => quit = true;
             game.Press(Keys.Escape);
             Assert.True(GameFixture.Field<bool>(menu, "confirmExitGame"));
             FieldInfo shouldExit = typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
