@@ -110,10 +110,7 @@ namespace FreezeEverything
             AddPlayer(gameProgress.ActivePlayerType, playerStarts[0], playerIndex);
             AddPlayerTwo();
             if (boss != null)
-            {
                 boss.SetTargetedPlayers(players);
-                SpawnMinions();
-            }
 
             MediaPlayer.Stop();
             PlayMusic();
@@ -248,8 +245,8 @@ namespace FreezeEverything
         }
 
         /// <summary>
-        /// Boss levels send minions from their spawn points: freezing them gives the ice that
-        /// hurts the boss.
+        /// Boss levels send minions from their spawn points whenever the last has gone (they
+        /// expire after 5 s) and on each laugh: freezing them gives the ice that hurts the boss.
         /// </summary>
         void SpawnMinions()
         {
@@ -362,6 +359,8 @@ namespace FreezeEverything
                 SpawnMinions();
                 boss.LaughAttackState = AttackState.AttackEnded;
             }
+            else if (boss.IsAlive && enemies.Count == 0)
+                SpawnMinions();
             if (boss.IsJustKilled)
             {
                 boss.IsJustKilled = false;

@@ -37,6 +37,15 @@ namespace FreezeEverything.Tests
             }
         }
 
+        /// <summary>
+        /// Runs frame by frame until the condition holds, for at most the given time.
+        /// </summary>
+        internal void RunUntil(Func<bool> done, double seconds)
+        {
+            for (double t = 0; t < seconds && !done(); t += FrameTime.TotalSeconds)
+                Run(FrameTime.TotalSeconds);
+        }
+
         internal T Top<T>() where T : GameScreen
         {
             return Screens.GetScreens().OfType<T>().LastOrDefault();

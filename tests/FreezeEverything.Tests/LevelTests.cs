@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using FreezeEverything.Actors;
 using FreezeEverything.Actors.Enemies;
 using FreezeEverything.Actors.Projectiles;
@@ -247,6 +248,80 @@ namespace FreezeEverything.Tests
             game.Press(Keys.Enter);
             game.Run(1);
             Assert.IsType<ScrollingScreen>(game.TopScreen);
+        }
+
+        /// <summary>
+        /// Drops a thrown fish on the boss's head, then stands beside it and blasts it three times.
+        /// </summary>
+        void StunAndFreeze(GameplayScreen gameplay, Boss boss, Player player)
+        {
+            game.RunUntil(() => boss.ActivityState != BossActivityState.Stunned, 6);
+            for (int fish = 0; fish < 5 && boss.ActivityState != BossActivityState.Stunned; fish++)
+            {
+                game.RunUntil(() => boss.FreezeState == FrozenState.Thawed && boss.ActivityState != BossActivityState.Disappear
+                    && boss.ActivityState != BossActivityState.Reappear, 10);
+                game.Press(Keys.Y);
+                FishProjectile thrown = game.Models(gameplay).OfType<FishProjectile>().Last();
+                thrown.Position = boss.Position + new Vector2(0, 1.2f);
+                thrown.Body.LinearVelocity = new Vector2(0, -3);
+                game.RunUntil(() => boss.ActivityState == BossActivityState.Stunned, 0.5);
+            }
+            for (int hit = 0; hit < 3; hit++)
+            {
+                float side = boss.Position.X > 9.5f ? -1 : 1;
+                player.Position = boss.Position + new Vector2(side * 1.5f, -0.2f);
+                game.Press(side < 0 ? Keys.Right : Keys.Left);
+                game.Press(Keys.X);
+                game.Run(0.6);
+            }
+            Assert.Equal(BossActivityState.Frozen, boss.ActivityState);
+        }
+
+        /// <summary>
+        /// Waits for a minion and freezes it.
+        /// </summary>
+        Enemy FrozenMinion(GameplayScreen gameplay)
+        {
+            game.RunUntil(() => game.Models(gameplay).OfType<Enemy>().Any(e => e.EnemyIsAlive), 6);
+            Enemy minion = game.Models(gameplay).OfType<Enemy>().First(e => e.EnemyIsAlive);
+            while (!minion.IsFrozen)
+                minion.Freeze(PlayerType.Esko, Enemy.FreezeDuration);
+            return minion;
+        }
+
+        [Fact]
+        public void FrozenBossIsHurtOnlyByIceFromAboveAndDiesOfIt()
+        {
+            GameplayScreen gameplay = game.Play(PlayerType.Esko, "K1");
+            Level level = game.LevelOf(gameplay);
+            Boss boss = game.Models(gameplay).OfType<Boss>().Single();
+            Player player = game.PlayerOne(gameplay);
+            typeof(Boss).GetField("random", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(boss, new Random(1));
+
+            StunAndFreeze(gameplay, boss, player);
+            Enemy minion = FrozenMinion(gameplay);
+            minion.Position = boss.Position + new Vector2(-1.6f, 0);
+            minion.Body.LinearVelocity = new Vector2(4, 0);
+            game.RunUntil(() => game.Models(gameplay).OfType<IceBlock>().Any(), 1);
+            Assert.Equal(100, boss.HealthPercentage);
+            Assert.Equal(BossActivityState.Frozen, boss.ActivityState);
+
+            IceBlock ice = game.Models(gameplay).OfType<IceBlock>().Single();
+            ice.Position = boss.Position + new Vector2(0, 2.2f);
+            ice.Body.LinearVelocity = new Vector2(0, -11);
+            game.Run(0.5);
+            Assert.Equal(66, boss.HealthPercentage);
+            Assert.Equal(FrozenState.Thawed, boss.FreezeState);
+
+            StunAndFreeze(gameplay, boss, player);
+            minion = FrozenMinion(gameplay);
+            int score = gameplay.GameProgress.PlayerScore;
+            minion.Position = boss.Position + new Vector2(0, 2.5f);
+            game.Run(1);
+            Assert.False(boss.IsAlive);
+            Assert.True(level.ReachedExit);
+            Assert.Equal("B1", gameplay.GameProgress.CurrentLevel);
+            Assert.True(gameplay.GameProgress.PlayerScore >= score + Enemy.PointsValue * 10);
         }
 
         [Fact]
