@@ -255,7 +255,6 @@ namespace FreezeEverything.Tests
         /// </summary>
         void StunAndFreeze(GameplayScreen gameplay, Boss boss, Player player)
         {
-            game.RunUntil(() => boss.ActivityState != BossActivityState.Stunned, 6);
             for (int fish = 0; fish < 5 && boss.ActivityState != BossActivityState.Stunned; fish++)
             {
                 game.RunUntil(() => boss.FreezeState == FrozenState.Thawed && boss.ActivityState != BossActivityState.Disappear
