@@ -4,6 +4,7 @@ using FreezeEverything.Actors.Enemies;
 using FreezeEverything.Actors.Projectiles;
 using FreezeEverything.Game;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using ProjectMercury;
 using Xunit;
 
@@ -28,6 +29,17 @@ namespace FreezeEverything.Tests
             Assert.True(names.Length >= 349);
             foreach (string name in names)
                 Assert.NotNull(SpriteManager.ContentManager.Load<object>(name));
+        }
+
+        [Fact]
+        public void EveryFontGivesASpaceWidth()
+        {
+            foreach (string name in new[] { "menufont", "gamefont", "Fonts/Hud" })
+            {
+                SpriteFont font = SpriteManager.ContentManager.Load<SpriteFont>(name);
+                float space = font.MeasureString("1P 0").X - font.MeasureString("1P0").X;
+                Assert.True(space >= font.MeasureString("0").X / 3, name);
+            }
         }
 
         [Fact]
