@@ -22,9 +22,9 @@ namespace FreezeEverything
 
 			Vector2 distVect = Center - v;
 			float distSq = distVect.LengthSquared();
-			// When the centre lies on or inside the rectangle the distance is 0, so this returns
-			// false. Exact touching also returns false.
-			return ((distSq > 0) && (distSq < Radius * Radius));
+			// When the centre lies on or inside the rectangle the distance is 0. Exact touching
+			// returns false.
+			return (distSq < Radius * Radius);
 		}
 	}
 }

@@ -205,8 +205,9 @@ namespace FreezeEverything
         {
             get { return _freezeState; }
             // A changed state only queues fixture work. Switching from Thawed to FreezeStarted
-            // queues creation when no ice block exists, and switching to Thawed queues removal
-            // when one does. Every state except Thawed counts as frozen.
+            // queues creation when no ice block exists, or cancels a queued removal when one does,
+            // and switching to Thawed queues removal when one does. Every state except Thawed
+            // counts as frozen.
             private set
             {
                 if (_freezeState != value)
@@ -216,9 +217,9 @@ namespace FreezeEverything
                         createIceFixture = false;
                         destroyIceFixture = true;
                     }
-                    else if (iceBlockFixture == null && value == FrozenState.FreezeStarted)
+                    else if (value == FrozenState.FreezeStarted)
                     {
-                        createIceFixture = true;
+                        createIceFixture = iceBlockFixture == null;
                         destroyIceFixture = false;
                     }
 
@@ -346,9 +347,8 @@ namespace FreezeEverything
 
 
         /// <summary>
-        /// Returning 0 ends the ray at the first fixture that is not a tile, including this enemy's
-        /// own fixtures. So a ray that meets the enemy's body before a tile will not detect the
-        /// ground.
+        /// Returning -1 passes over every fixture that is not a tile, this enemy's own included, so
+        /// the ray goes on to the ground.
         /// </summary>
         private float groundRayCastCallback(Fixture fixture, Vector2 point, Vector2 normal, float fraction)
         {
@@ -361,7 +361,7 @@ namespace FreezeEverything
                 }
             }
 
-            return 0.0f;
+            return -1.0f;
         }
 
         public override void Update(GameTime gameTime)
@@ -489,18 +489,18 @@ namespace FreezeEverything
                 // however long it falls.
                 stunTimeout = stunTimeout.Add(-gameTime.ElapsedGameTime);
                 freezeTimeout = freezeTimeout.Add(-gameTime.ElapsedGameTime);
-                if (isOnGround && freezeTimeout.TotalSeconds <= 0.0)
+                if (IsFrozen && isOnGround && freezeTimeout.TotalSeconds <= 0.0)
                 {
                     FreezeState = FrozenState.Thawed;
                     Color = baseLevelColor;
                     frozeBy = null;
                     stunnedBy = null;
                 }
-                else if (isOnGround && freezeTimeout.TotalSeconds < ThawDuration)
+                else if (IsFrozen && isOnGround && freezeTimeout.TotalSeconds < ThawDuration)
                 {
                     FreezeState = FrozenState.FreezeEnding;
                 }
-                else if (freezeTimeout.TotalSeconds < FreezeDuration.TotalSeconds - ThawDuration)
+                else if (IsFrozen && freezeTimeout.TotalSeconds < FreezeDuration.TotalSeconds - ThawDuration)
                 {
                     FreezeState = FrozenState.Frozen;
                 }
@@ -658,7 +658,7 @@ namespace FreezeEverything
                 // A punch from Ferni does not kill at once. It marks the death as delayed and
                 // keeps the enemy alive and in physics, so Update keeps sliding it for DEATH_DELAY
                 // before calling OnEnemyKilled again. The EnemyIsAlive check at the top lets that
-                // second call through, and points are given on both calls.
+                // second call through, and points are given only on that call.
                 if (asPunch.OwnerType == PlayerType.Ferni)
                 {
                     // The horizontal push is a tenth of the punch speed, so a punch moving at 20
@@ -735,7 +735,7 @@ namespace FreezeEverything
                 theSound = null;
             }
 
-            if (GivePoints != null)
+            if (GivePoints != null && !EnemyIsAlive)
             {
                 GivePoints(this.Position, pointsValue);
             }
@@ -745,6 +745,14 @@ namespace FreezeEverything
         {
             IsStunned = true;
             stunTimeout = stunTime;
+            if (stunner is Punch)
+            {
+                stunnedBy = (stunner as Punch).OwnerType;
+            }
+            else if (stunner is FishProjectile)
+            {
+                stunnedBy = (stunner as FishProjectile).OwnerType;
+            }
 
             angerMultiple += 1.0f;
         }

@@ -153,10 +153,10 @@ namespace FreezeEverything
                 return false;
 
             // A dead player passes through everything but tiles, so the body still rests on the
-            // level. Touching another player is what starts revival.
+            // level. Touching a living player is what starts revival.
             if (!isPlayerAlive)
             {
-                if (fixtureB.Body.UserData is Player)
+                if (fixtureB.Body.UserData is Player && (fixtureB.Body.UserData as Player).IsPlayerAlive)
                 {
                     isBeingRevived = true;
                     return false;
@@ -251,14 +251,14 @@ namespace FreezeEverything
         }
 
         /// <summary>
-        /// Ray cast callback. Returning 0 stops the cast and returning fraction clips the ray at
-        /// the hit. The player's own body is ignored. Only tiles and frozen enemies count as
+        /// Ray cast callback. Returning -1 passes over the fixture and returning fraction clips the
+        /// ray at the hit. The player's own body is ignored. Only tiles and frozen enemies count as
         /// ground, so the player can stand on frozen enemies.
         /// </summary>
         float jumpRayCastCallback(Fixture fixture, Vector2 point, Vector2 normal, float fraction)
         {
             if (fixture.Body.UserData == this)
-                return 0;
+                return -1;
 
             if (fixture.Body.UserData is Tile)
             {
@@ -277,7 +277,7 @@ namespace FreezeEverything
             }
 
 
-            return 0;
+            return -1;
         }
 
         public override void HandleInput(InputState inputState)

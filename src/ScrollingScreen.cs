@@ -110,8 +110,14 @@ namespace FreezeEverything
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            // Scrolls 20 texture pixels per second, whatever the frame rate.
+            // Scrolls 20 texture pixels per second, whatever the frame rate, until the texture
+            // has scrolled past.
             yDelta += gameTime.ElapsedGameTime.TotalSeconds * 20;
+            if (!IsExiting && yDelta > backgroundTexture.Height)
+            {
+                gotoMainMenu();
+                this.ExitScreen();
+            }
             base.Update(gameTime, otherScreenHasFocus, false);
         }
 

@@ -146,15 +146,13 @@ namespace FreezeEverything.Actors
             }
             else if (playerModel.IsAblaze)
             {
-                // While ablaze the normal run and jump sheets are used; burnAnimation and
-                // burnJumpAnimation are loaded but never chosen here.
                 if (playerModel.IsOnGround)
                 {
-                    cur = this.runAnimation;
+                    cur = this.burnAnimation;
                 }
                 else
                 {
-                    cur = this.jumpAnimation;
+                    cur = this.burnJumpAnimation;
                 }
             }
 

@@ -225,10 +225,13 @@ namespace FreezeEverything.Model
 
         public void PersistSound(SoundEffect sound)
         {
-            // Only one persistent sound is kept; the previous one is stopped before being
-            // replaced.
+            // Only one persistent sound is kept; the previous one is stopped and released before
+            // being replaced.
             if (this.currentSoundEffect != null)
+            {
                 this.currentSoundEffect.Stop();
+                this.currentSoundEffect.Dispose();
+            }
 
             this.currentSoundEffect = sound.CreateInstance();
         }

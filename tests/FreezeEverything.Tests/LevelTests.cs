@@ -7,6 +7,7 @@ using FreezeEverything.Actors.Projectiles;
 using FreezeEverything.Actors.Props;
 using FreezeEverything.Game;
 using FreezeEverything.Model;
+using FreezeEverything.View;
 using FreezeEverything.View.Level;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -185,7 +186,7 @@ namespace FreezeEverything.Tests
             Player player = game.PlayerOne(gameplay);
             Enemy enemy = game.Models(gameplay).OfType<Enemy>().First();
             game.Run(2.1);
-            enemy.Position = player.Position + new Vector2(1.2f, 0.1f);
+            player.Position = enemy.Position - new Vector2(1.2f, 0);
             game.Press(Keys.B);
             Assert.Single(game.Models(gameplay).OfType<Punch>());
             game.Run(0.3);
@@ -201,6 +202,64 @@ namespace FreezeEverything.Tests
             Assert.Equal(score + FruitLoot.PointValue, gameplay.GameProgress.PlayerScore);
             game.Run(1);
             Assert.DoesNotContain(enemy, game.Models(gameplay));
+        }
+
+        [Fact]
+        public void FerniPunchSlidesTheEnemyAndPaysOnceWhenItDies()
+        {
+            GameplayScreen gameplay = game.Play(PlayerType.Ferni, "155");
+            Player player = game.PlayerOne(gameplay);
+            Enemy enemy = game.Models(gameplay).OfType<Enemy>().First();
+            game.Run(2.1);
+            player.Position = enemy.Position - new Vector2(1.2f, 0);
+            game.Press(Keys.B);
+            Assert.True(enemy.EnemyIsAlive);
+            game.RunUntil(() => !enemy.EnemyIsAlive, 2);
+            game.Run(0.1);
+            Assert.Equal(DeathType.MidRangeDeath, enemy.DeathType);
+            Assert.Equal(Enemy.PointsValue, gameplay.GameProgress.PlayerScore);
+        }
+
+        [Fact]
+        public void StunnedEnemyFreezesOnlyWhenBlastedAndAStunFreezePunchPaysTenfold()
+        {
+            GameplayScreen gameplay = game.Play(PlayerType.Esko, "1");
+            Player player = game.PlayerOne(gameplay);
+            Enemy enemy = game.Models(gameplay).OfType<Enemy>().First();
+            game.Run(2.1);
+            player.Position = enemy.Position - new Vector2(1.2f, 0);
+            game.Press(Keys.B);
+            game.Run(0.2);
+            Assert.True(enemy.IsStunned);
+            Vector2 spot = enemy.Position;
+            enemy.Position = spot + new Vector2(0, 1);
+            game.Run(1 / 60.0);
+            Assert.False(enemy.IsFrozen);
+
+            enemy.Position = spot;
+            game.Run(0.3);
+            game.Press(Keys.X);
+            game.Run(0.2);
+            Assert.True(enemy.IsFrozen);
+            game.Run(0.3);
+            game.Press(Keys.B);
+            game.Run(0.2);
+            Assert.False(enemy.EnemyIsAlive);
+            Assert.Equal(Enemy.PointsValue * 10, gameplay.GameProgress.PlayerScore);
+        }
+
+        [Fact]
+        public void FlamingMonsterWearsItsOwnArtUntilTheFlameIsPutOut()
+        {
+            GameplayScreen gameplay = game.Play(PlayerType.Esko, "111");
+            Enemy enemy = game.Models(gameplay).OfType<Enemy>().Single(e => e.EnemyType == EnemyType.MonsterC);
+            ModelSprite sprite = GameFixture.Field<System.Collections.Generic.List<ModelSprite>>(game.LevelOf(gameplay), "sprites").Single(s => s.Model == enemy);
+            Assert.StartsWith("Sprites/MonsterC/", GameFixture.Field<Animation>(sprite, "runAnimation").Texture.Name);
+
+            enemy.Freeze(PlayerType.Esko, Enemy.FreezeDuration);
+            game.Run(0.1);
+            Assert.False(enemy.IsEnflamed);
+            Assert.StartsWith("Sprites/MonsterA/", GameFixture.Field<Animation>(sprite, "runAnimation").Texture.Name);
         }
 
         [Fact]

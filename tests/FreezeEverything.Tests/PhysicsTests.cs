@@ -90,6 +90,15 @@ namespace FreezeEverything.Tests
         }
 
         [Fact]
+        public void CircleMeetsARectangleThatHoldsItsCentreOrComesWithinItsRadius()
+        {
+            Rectangle rectangle = new Rectangle(0, 0, 10, 10);
+            Assert.True(new Circle(new Vector2(5, 5), 1).Intersects(rectangle));
+            Assert.True(new Circle(new Vector2(10.5f, 5), 1).Intersects(rectangle));
+            Assert.False(new Circle(new Vector2(12, 5), 1).Intersects(rectangle));
+        }
+
+        [Fact]
         public void SmallFireballDiesWhereItLands()
         {
             MiniFireBall fireball = new MiniFireBall(world, new Vector2(5.5f, 3), ActorDirection.Right);

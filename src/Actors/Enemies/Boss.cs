@@ -124,18 +124,18 @@ namespace FreezeEverything.Actors.Enemies
                 if (_freezeState != value)
                 {
                     // A thaw only schedules removal when a block exists, and any non-thawed state
-                    // only schedules creation when none exists, so each direction flips both flags
-                    // and leaves at most one operation pending.
+                    // schedules creation only when none exists and cancels a pending removal, so
+                    // at most one operation is left pending.
                     if (iceBlockFixture != null && value == FrozenState.Thawed)
                     {
                         // schedule ice block fixture to be destroyed
                         createIceFixture = false;
                         destroyIceFixture = true;
                     }
-                    else if(iceBlockFixture == null && value != FrozenState.Thawed)
+                    else if(value != FrozenState.Thawed)
                     {
-                        // schedule ice block fixture to be created
-                        createIceFixture = true;
+                        // schedule ice block fixture to be created, or cancel a pending removal
+                        createIceFixture = iceBlockFixture == null;
                         destroyIceFixture = false;
                     }
 
@@ -561,8 +561,8 @@ namespace FreezeEverything.Actors.Enemies
                 bool alwaysMiddle = random.NextDouble() > 0.75 && targetedPlayers.All(p => p.IsPlayerAlive);
                 if (forceAppearRight)
                 {
-                    // forceAppearRight is never cleared in the shown code, so once set every later
-                    // reappear uses the right side.
+                    // Only the reappear right after an eat or grab is forced to the right side.
+                    forceAppearRight = false;
                     Position = new Vector2(17, 3);
                 }
                 else if (alwaysMiddle)
@@ -892,11 +892,11 @@ namespace FreezeEverything.Actors.Enemies
             if (fixture.Body.UserData != this && fixture.Body.UserData is Tile)
             {
                 isOnGround = true;
-                // Returning the fraction clips the ray at this tile; returning 0 for other
-                // fixtures ends the cast on the first non-tile hit.
+                // Returning the fraction clips the ray at this tile; returning -1 for other
+                // fixtures passes over them.
                 return fraction;
             }
-            return 0;
+            return -1;
         }
 
         public void Kill(PhysicsModel killedBy)

@@ -55,7 +55,8 @@ namespace FreezeEverything.Actors.Enemies {
                     repository = "Sprites/MonsterB/";
                     break;
                 case EnemyType.MonsterC:
-                    repository = "Sprites/MonsterA/";
+                    // The flaming monster wears its own art until the flame is put out.
+                    repository = enemyModel.IsEnflamed ? "Sprites/MonsterC/" : "Sprites/MonsterA/";
                     break;
                 case EnemyType.MonsterD:
                 // Any enemy type not listed falls back to the MonsterD art.
@@ -125,7 +126,6 @@ namespace FreezeEverything.Actors.Enemies {
                 }
                 else if( enemyModel.IsFrozen ) {
                     animation = breakAnimation;
-                    return;
                 }
                 else if( enemyModel.IsBeingSquashed ) {
                     animation = squashedAnimation;

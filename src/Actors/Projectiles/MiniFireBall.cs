@@ -122,16 +122,16 @@ namespace FreezeEverything.Actors.Projectiles
             }
             else
             {
-                // Only an exactly zero velocity counts as stopped. While dying, OnUpdate is not
-                // called.
+                // Only an exactly zero velocity counts as stopped.
                 if (this.Body.LinearVelocity == Vector2.Zero)
                 {
                     killFireball();
                 }
-                if (OnUpdate != null)
-                {
-                    OnUpdate(gameTime);
-                }
+            }
+            // OnUpdate is called while dying too, so the trail fades out.
+            if (OnUpdate != null)
+            {
+                OnUpdate(gameTime);
             }
         }
 
