@@ -179,15 +179,25 @@ namespace FreezeEverything.Tests
             Assert.Equal(5, game.Models(gameplay).OfType<IceCube>().Count());
         }
 
+        /// <summary>
+        /// Once the enemies start walking, stands the player beside the first one on its own
+        /// platform and punches it.
+        /// </summary>
+        Enemy PunchFirstEnemy(GameplayScreen gameplay, Player player)
+        {
+            Enemy enemy = game.Models(gameplay).OfType<Enemy>().First();
+            game.Run(2.1);
+            player.Position = enemy.Position - new Vector2(1.2f, 0);
+            game.Press(Keys.B);
+            return enemy;
+        }
+
         [Fact]
         public void PunchGoesOutAndAKilledEnemyLeavesFruitThatPaysAHundred()
         {
             GameplayScreen gameplay = game.Play(PlayerType.Esko, "1");
             Player player = game.PlayerOne(gameplay);
-            Enemy enemy = game.Models(gameplay).OfType<Enemy>().First();
-            game.Run(2.1);
-            player.Position = enemy.Position - new Vector2(1.2f, 0);
-            game.Press(Keys.B);
+            Enemy enemy = PunchFirstEnemy(gameplay, player);
             Assert.Single(game.Models(gameplay).OfType<Punch>());
             game.Run(0.3);
 
@@ -209,10 +219,7 @@ namespace FreezeEverything.Tests
         {
             GameplayScreen gameplay = game.Play(PlayerType.Ferni, "155");
             Player player = game.PlayerOne(gameplay);
-            Enemy enemy = game.Models(gameplay).OfType<Enemy>().First();
-            game.Run(2.1);
-            player.Position = enemy.Position - new Vector2(1.2f, 0);
-            game.Press(Keys.B);
+            Enemy enemy = PunchFirstEnemy(gameplay, player);
             Assert.True(enemy.EnemyIsAlive);
             game.RunUntil(() => !enemy.EnemyIsAlive, 2);
             game.Run(0.1);
@@ -225,10 +232,7 @@ namespace FreezeEverything.Tests
         {
             GameplayScreen gameplay = game.Play(PlayerType.Esko, "1");
             Player player = game.PlayerOne(gameplay);
-            Enemy enemy = game.Models(gameplay).OfType<Enemy>().First();
-            game.Run(2.1);
-            player.Position = enemy.Position - new Vector2(1.2f, 0);
-            game.Press(Keys.B);
+            Enemy enemy = PunchFirstEnemy(gameplay, player);
             game.Run(0.2);
             Assert.True(enemy.IsStunned);
             Vector2 spot = enemy.Position;
