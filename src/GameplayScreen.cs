@@ -292,10 +292,6 @@ namespace FreezeEverything
             var proceedButtonPressed = keyboardState.IsKeyDown(Keys.Space) ||
                              gamePadState.IsButtonDown(ContinueButton);
 
-
-            var gameProceedTriggered = proceedButtonPressed;
-
-
             var backButtonPressed = input.IsMenuCancel(ControllingPlayer, out playerIndex) || input.IsNewKeyPress(Keys.B, ControllingPlayer, out playerIndex);
 
 
@@ -311,7 +307,7 @@ namespace FreezeEverything
             else if (isGameOverContinueScreen)
             {
                 // A held button from the previous frame does not restart the game.
-                if (gameProceedTriggered && !wasContinuePressed)
+                if (proceedButtonPressed && !wasContinuePressed)
                 {
                     isGameOverContinueScreen = false;
                     isConfirmExit = false;
@@ -335,7 +331,7 @@ namespace FreezeEverything
                 }
                 // This branch updates the edge tracker itself, because the general tracker below
                 // is skipped while the game over screen is up.
-                wasContinuePressed = gameProceedTriggered;
+                wasContinuePressed = proceedButtonPressed;
             }
             else if (isConfirmExit)
             {
@@ -346,7 +342,7 @@ namespace FreezeEverything
                 else
                 {
                     // This branch never runs, since the game over case is handled before this one.
-                    if (isGameOverContinueScreen && gameProceedTriggered)
+                    if (isGameOverContinueScreen && proceedButtonPressed)
                     {
                     }
                     else if (input.IsMenuSelect(ControllingPlayer, out playerIndex))
@@ -382,7 +378,7 @@ namespace FreezeEverything
                     }
 
                 }
-                if (!wasContinuePressed && gameProceedTriggered)
+                if (!wasContinuePressed && proceedButtonPressed)
                 {
                     // Don't do anything if we ran out of lives. They should push back
                     // to leave the screen.
@@ -438,7 +434,7 @@ namespace FreezeEverything
                     level.HandleInput(input);
                 }
 
-                wasContinuePressed = gameProceedTriggered;
+                wasContinuePressed = proceedButtonPressed;
             }
             // Proceed hides the dialog, so the next overlay plays its entrance again.
             if (proceedButtonPressed)

@@ -596,9 +596,7 @@ namespace FreezeEverything
                         // assumes a controller index is set.
                         if (PlayerType == PlayerType.Ferni)
                         {
-                            float vibeFloat = 1f;
-                            double tim = 100;
-                            GamepadManager.SetVibe((PlayerIndex)controllerIndex, vibeFloat, TimeSpan.FromMilliseconds(tim));
+                            GamepadManager.SetVibe((PlayerIndex)controllerIndex, 1f, TimeSpan.FromMilliseconds(100d));
                             SpriteManager.PlaySound(SoundList.Sounds.FernieShootsGun);
                         }
                         else

@@ -103,7 +103,7 @@ namespace FreezeEverything
 
             // With yDimensionLength 10 and yPosition 2, row is 8 and the centre is (x + 0.5, 8 *
             // 0.75 - 0.375 = 5.625).
-            Vector2 position = new Vector2((float)xPosition + xOffset, (((float)row * (ModelHeight))) - yOffset);
+            Vector2 position = new Vector2((float)xPosition + xOffset, ((row * (ModelHeight))) - yOffset);
 
             return position;
         }

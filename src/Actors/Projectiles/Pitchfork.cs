@@ -26,8 +26,7 @@ namespace FreezeEverything.Actors.Projectiles
         {
             // pfRandom is set by its field initializer before this body runs. Its fixed seed gives
             // every pitchfork the same first value, and so the same offset.
-            Random rand = pfRandom;
-            double randValue = rand.NextDouble();
+            double randValue = pfRandom.NextDouble();
             
             // The offset is added inside Math.Cos, so 90 and 45 act as radians, not degrees.
             offset = randValue < 0.3 ? 0: randValue < 0.6 ? 90 : 45;

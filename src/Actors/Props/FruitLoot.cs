@@ -29,9 +29,7 @@ namespace FreezeEverything.Actors.Props
             : base(physicsWorld, position, FruitLootVertices, 1f)
         {
             // Next's upper bound is exclusive, so FruitType is one of 1 to 6.
-            Int32 num = rand.Next(1, 7);
-
-            this.FruitType = (FruitType)num;
+            this.FruitType = (FruitType)rand.Next(1, 7);
             this.PlayerType = playerType;
 
             foreach(Fixture fixture in this.Body.FixtureList)
