@@ -113,7 +113,7 @@ namespace FreezeEverything
         public Vector2 PreviousPosition { get; protected set; }
 
 
-        public Player(World physicsWorld, Vector2 position, PlayerType playerType, PlayerIndex controllingPlayer) : base(physicsWorld, position, 0.3f, 1.171875f, 170.66666f)
+        public Player(World physicsWorld, Vector2 position, PlayerType playerType, PlayerIndex controllingPlayer) : base(physicsWorld, position, ModelWidth, ModelHeight, Density)
         {
             StartPosition = position;
 
@@ -525,7 +525,7 @@ namespace FreezeEverything
                     {
                         PoleAttackState = AttackState.AttackStarted;
                     }
-                    else if (PoleTime > (MaxFreezeTime / 4))
+                    else if (PoleTime > (MaxPoleTime / 4))
                         PoleAttackState = AttackState.AttackInProgress;
                     else
                         PoleAttackState = AttackState.AttackEnded;
@@ -559,7 +559,7 @@ namespace FreezeEverything
                         PunchAttackState = AttackState.AttackStarted;
                         SpriteManager.PlaySound(SoundList.Sounds.PlayerPunchesAEnemy);
                     }
-                    else if (AttackTime > (MaxFreezeTime / 4))
+                    else if (AttackTime > (MaxAttackTime / 4))
                         PunchAttackState = AttackState.AttackInProgress;
                     else
                         PunchAttackState = AttackState.AttackEnded;

@@ -59,7 +59,7 @@ namespace FreezeEverything
 
                 // Moves the thin platform strip to the upper edge of the 0.75 tall cell: 0.375 -
                 // 0.075 = 0.3 from the centre, so the strip spans 0.225..0.375.
-                Vector2 hitAreaOffset = new Vector2(0, (0.75f / 2f) - platformHeight);
+                Vector2 hitAreaOffset = new Vector2(0, (ModelHeight / 2f) - platformHeight);
 
                 // Box height is the full strip thickness, 0.15, because the offset marks its
                 // centre.
@@ -98,7 +98,7 @@ namespace FreezeEverything
             //calculate positions
             float row = yDimensionLength - yPosition;
 
-            float xOffset = 1f / 2f;
+            float xOffset = ModelWidth / 2f;
             float yOffset = ModelHeight / 2f;
 
             // With yDimensionLength 10 and yPosition 2, row is 8 and the centre is (x + 0.5, 8 *

@@ -61,22 +61,22 @@ namespace FreezeEverything.Actors
             // Every texture path is built from the profile of the player type, so each profile
             // folder must hold all fourteen sheets or Load fails on the first missing one.
             string animProfile = PlayerDataStore.Get(playerModel.PlayerType).Path;
-            this.idleAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Idle"), 0.1f, true, 0.3f, 1.171875f);
-            this.runAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Run"), 0.1f, true, 0.3f, 1.171875f);
-            this.jumpAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Jump"), 0.1f, false, 0.3f, 1.171875f);
-            this.celebrateAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Celebrate"), 0.1f, false, 0.3f, 1.171875f);
-            this.dieAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Die"), 0.1f, false, 0.3f, 1.171875f);
+            this.idleAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Idle"), 0.1f, true, Player.ModelWidth, Player.ModelHeight);
+            this.runAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Run"), 0.1f, true, Player.ModelWidth, Player.ModelHeight);
+            this.jumpAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Jump"), 0.1f, false, Player.ModelWidth, Player.ModelHeight);
+            this.celebrateAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Celebrate"), 0.1f, false, Player.ModelWidth, Player.ModelHeight);
+            this.dieAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Die"), 0.1f, false, Player.ModelWidth, Player.ModelHeight);
             // Revive runs at a third of the usual frame time, so it plays three times as fast as
             // the other animations.
-            this.reviveAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/ReVive"), 0.1f / 3f, false, 0.3f, 1.171875f);
-            this.attackAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Attack"), 0.1f, false, 0.3f, 1.171875f);
-            this.punchDownAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/PunchDown"), 0.1f, false, 0.3f, 1.171875f);
-            this.freezeAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Freeze"), 0.1f, false, 0.3f, 1.171875f);
-            this.poleAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Pole"), 0.1f, false, 0.3f, 1.171875f);
-            this.burnAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Burn"), 0.1f, true, 0.3f, 1.171875f);
-            this.burnJumpAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/OnFireJump"), 0.1f, true, 0.3f, 1.171875f);
-            this.powerAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Power"), 0.1f, true, 0.3f, 1.171875f);
-            this.powerJumpAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/PowerUpJump"), 0.1f, true, 0.3f, 1.171875f);
+            this.reviveAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/ReVive"), 0.1f / 3f, false, Player.ModelWidth, Player.ModelHeight);
+            this.attackAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Attack"), 0.1f, false, Player.ModelWidth, Player.ModelHeight);
+            this.punchDownAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/PunchDown"), 0.1f, false, Player.ModelWidth, Player.ModelHeight);
+            this.freezeAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Freeze"), 0.1f, false, Player.ModelWidth, Player.ModelHeight);
+            this.poleAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Pole"), 0.1f, false, Player.ModelWidth, Player.ModelHeight);
+            this.burnAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Burn"), 0.1f, true, Player.ModelWidth, Player.ModelHeight);
+            this.burnJumpAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/OnFireJump"), 0.1f, true, Player.ModelWidth, Player.ModelHeight);
+            this.powerAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/Power"), 0.1f, true, Player.ModelWidth, Player.ModelHeight);
+            this.powerJumpAnimation = new Animation(content.Load<Texture2D>("Sprites/" + animProfile + "/PowerUpJump"), 0.1f, true, Player.ModelWidth, Player.ModelHeight);
 
             // Only the Ferni profile gets a custom draw offset; every animation gets the same one,
             // so the character does not shift when its state changes.

@@ -95,10 +95,10 @@ namespace FreezeEverything.Actors.Enemies
         public Color CurrentColor { get { return useSecondary ? secondaryColor : currentColor; } }
         public bool JustGotStunned { get { return justGotStunned; } }
         /// <summary>
-        /// IceBlockDensity is 100, so this scales the ratio to a percentage; for example 3 of 5 hit
-        /// points gives (int)(0.6 * 100) = 60.
+        /// Scales the ratio to a percentage; for example 3 of 5 hit points gives (int)(0.6 * 100) =
+        /// 60.
         /// </summary>
-        public int HealthPercentage {get{return (int)((float)hitPoints / (float)hitPointTotal * IceBlockDensity);}}
+        public int HealthPercentage {get{return (int)((float)hitPoints / (float)hitPointTotal * 100f);}}
         public bool IsBigFireAttack { get; private set; }
         public TimeSpan ElapsedAttackTime { get { return elapsedActionTime; } }
         public AttackState ThrowFireAttackState = AttackState.NotAttacking;
@@ -1057,12 +1057,12 @@ namespace FreezeEverything.Actors.Enemies
             // -- ice block vertices
             Vertices iceBlockVertices = new Vertices();
             iceBlockVertices.Add(new Vector2(iceBlockWidth, 0.875f));
-            iceBlockVertices.Add(new Vector2(-0.8f, 0.875f));
+            iceBlockVertices.Add(new Vector2(-iceBlockWidth, 0.875f));
             // The lower edge of the ice block is 1.2 times wider than its top half-width, 0.96 on
             // each side.
-            iceBlockVertices.Add(new Vector2(-0.8f * 1.2f, -0.8333334f));
+            iceBlockVertices.Add(new Vector2(-iceBlockWidth * 1.2f, -0.8333334f));
             iceBlockVertices.Add(new Vector2(0, -0.875f));
-            iceBlockVertices.Add(new Vector2(0.8f * 1.2f, -0.8333334f));
+            iceBlockVertices.Add(new Vector2(iceBlockWidth * 1.2f, -0.8333334f));
             IceBlockVertices = iceBlockVertices;
 
         }

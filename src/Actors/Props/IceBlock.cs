@@ -56,7 +56,7 @@ namespace FreezeEverything.Actors.Props
         }
 
         public IceBlock(World physicsWorld, Vector2 position)
-            : base(physicsWorld, position, IceBlockVertices, 250)
+            : base(physicsWorld, position, IceBlockVertices, Density)
         {
             foreach (var fix in this.Body.FixtureList)
             {

@@ -20,10 +20,10 @@ namespace FreezeEverything.Actors.Props
         {
             Vertices v = new Vertices();
             // A rectangle centred on the body origin, corners at half width and half height.
-            v.Add(new Vector2(0.25f / 2f, 0.08f / 2f));
-            v.Add(new Vector2(-0.25f / 2f, 0.08f / 2f));
-            v.Add(new Vector2(-0.25f / 2f, -0.08f / 2f));
-            v.Add(new Vector2(0.25f / 2f, -0.08f / 2f));
+            v.Add(new Vector2(ModelWidth / 2f, ModelHeight / 2f));
+            v.Add(new Vector2(-ModelWidth / 2f, ModelHeight / 2f));
+            v.Add(new Vector2(-ModelWidth / 2f, -ModelHeight / 2f));
+            v.Add(new Vector2(ModelWidth / 2f, -ModelHeight / 2f));
 
             ShotgunShellVertices = v;
         }
