@@ -270,9 +270,9 @@ namespace FreezeEverything
             Color = baseLevelColor;
         }
 
-        bool HandleCollision(Fixture enemyFixture, Fixture fixtureB, Contact manifold)
+        bool HandleCollision(Fixture enemyFixture, Fixture fixtureB, Contact contact)
         {
-            if (!manifold.Enabled)
+            if (!contact.Enabled)
                 return false;
 
             // Dead or inactive enemies report no contact at all, so nothing collides with a

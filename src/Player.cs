@@ -147,9 +147,9 @@ namespace FreezeEverything
         /// Returning false cancels the contact for physics; returning true lets the body collide
         /// normally.
         /// </summary>
-        bool HandleCollision(Fixture playerFixture, Fixture fixtureB, FarseerPhysics.Dynamics.Contacts.Contact manifold)
+        bool HandleCollision(Fixture playerFixture, Fixture fixtureB, FarseerPhysics.Dynamics.Contacts.Contact contact)
         {
-            if (!manifold.Enabled)
+            if (!contact.Enabled)
                 return false;
 
             // A dead player passes through everything but tiles, so the body still rests on the
@@ -167,7 +167,7 @@ namespace FreezeEverything
                 {
                     // Disabling the contact as well as returning false keeps enemies and pickups
                     // from reacting to the corpse.
-                    manifold.Enabled = false;
+                    contact.Enabled = false;
                     return false;
                 }
 
@@ -204,7 +204,7 @@ namespace FreezeEverything
                             OnPlayerKilled(enemy); // dies
                             // Disabling the contact stops other handlers from treating this as a
                             // normal collision after the player has died.
-                            manifold.Enabled = false; // and to preven the global player collision
+                            contact.Enabled = false; // and to preven the global player collision
                             // because enemy kills player other objects shouldn't notice the collosion so return -> false
                             return false;
                         }

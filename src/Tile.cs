@@ -139,9 +139,9 @@ namespace FreezeEverything
         /// Returning false cancels this contact, letting a player pass through a platform from
         /// below.
         /// </summary>
-        public bool HandleCollision(Fixture fixtureA, Fixture fixtureB, Contact manifold)
+        public bool HandleCollision(Fixture fixtureA, Fixture fixtureB, Contact contact)
         {
-            if (!manifold.Enabled) // this collision has been cancelled.
+            if (!contact.Enabled) // this collision has been cancelled.
                 return false;
 
             if (fixtureB.Body.UserData is Player)

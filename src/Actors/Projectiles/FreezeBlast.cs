@@ -60,11 +60,11 @@ namespace FreezeEverything.Actors.Projectiles
             Body.LinearVelocity = new Vector2(BLAST_SPEED * (direction == ActorDirection.Left ? -1 : 1), 0f);
         }
 
-        private bool handleCollision(Fixture fixtureA, Fixture fixtureB, Contact manifold)
+        private bool handleCollision(Fixture fixtureA, Fixture fixtureB, Contact contact)
         {
 
             // Returning false everywhere keeps the sensor from producing any collision response.
-            if (!manifold.Enabled)
+            if (!contact.Enabled)
             {
                 return false;
             }

@@ -45,9 +45,9 @@ namespace FreezeEverything.Actors.Projectiles
                 fx.CollisionFilter.CollidesWith = CoCats.CollidesWith(Category.Cat2);
                 // The handler always returns false, so a punch never physically pushes the enemy
                 // it hits.
-                fx.OnCollision = (fixtureA, fixtureB, manifold) =>
+                fx.OnCollision = (fixtureA, fixtureB, contact) =>
                 {
-                    if (!manifold.Enabled)
+                    if (!contact.Enabled)
                     {
                         return false;
                     }

@@ -51,10 +51,10 @@ namespace FreezeEverything.Actors.Props
 
         #region Collisions
 
-        private bool handleCollision(Fixture fruitFixture, Fixture other, Contact manifold)
+        private bool handleCollision(Fixture fruitFixture, Fixture other, Contact contact)
         {
             // Ignore contacts already disabled by another handler.
-            if (!manifold.Enabled)
+            if (!contact.Enabled)
             {
                 return false;
             }

@@ -70,10 +70,10 @@ namespace FreezeEverything.Actors.Props
             }
         }
 
-        private bool handleCollision(Fixture iceBlockFixture, Fixture other, Contact manifold)
+        private bool handleCollision(Fixture iceBlockFixture, Fixture other, Contact contact)
         {
             // A disabled contact is left alone, so it cannot crack the block.
-            if (!manifold.Enabled)
+            if (!contact.Enabled)
             {
                 return false;
             }
