@@ -27,7 +27,7 @@ namespace FreezeEverything.Actors.Enemies
         private const float iceBlockWidth = 0.8f;
         private int freezeHitCount = 0;
 
-        public readonly BossAttackStrategy BAS = new BossAttackStrategy();
+        public readonly BossAttackStrategy AttackStrategy = new BossAttackStrategy();
         public static readonly TimeSpan FreezeDuration = TimeSpan.FromSeconds(6);
         public static readonly TimeSpan ThawDuration = TimeSpan.FromSeconds(1);
         public const float ModelWidth = 1.2f, ModelHeight = 1.75f;
@@ -180,8 +180,8 @@ namespace FreezeEverything.Actors.Enemies
                     break;
 
                 case BossSprite.BossType.GhostBaddie:
-                    // Difficulty levels index BAS.AttackPatterns, so 20 and 40 must exist as keys
-                    // there.
+                    // Difficulty levels index AttackStrategy.AttackPatterns, so 20 and 40 must exist as
+                    // keys there.
                     attackDifficultyLevel = 20;
                     break;
 
@@ -504,7 +504,7 @@ namespace FreezeEverything.Actors.Enemies
             else
             {
                 // -- choose an activity state pattern from Attack patterns
-                List<BossActivityState> completePatterns = BAS.AttackPatterns[attackDifficultyLevel];
+                List<BossActivityState> completePatterns = AttackStrategy.AttackPatterns[attackDifficultyLevel];
                 // Floor of NextDouble times Count yields an index from 0 to Count - 1 with equal
                 // chance.
                 int patternChoice = (int)Math.Floor(random.NextDouble() * completePatterns.Count);
@@ -765,7 +765,7 @@ namespace FreezeEverything.Actors.Enemies
                     currentWaypointIndex++;
 
                     // -- determine when to stop current attack and pick another
-                    if (cancelCurrentAction == true || currentWaypointIndex >= BAS.attacks[ActivityState].RelativePoints.Count)
+                    if (cancelCurrentAction == true || currentWaypointIndex >= AttackStrategy.attacks[ActivityState].RelativePoints.Count)
                     {
                         chooseNextAttack();
 
@@ -850,7 +850,7 @@ namespace FreezeEverything.Actors.Enemies
 
         private void prepareNextWaypoint()
         {
-            Vector2 nextWaypoint = BAS.attacks[ActivityState].RelativePoints[currentWaypointIndex];
+            Vector2 nextWaypoint = AttackStrategy.attacks[ActivityState].RelativePoints[currentWaypointIndex];
 
             Vector2 currentPos = this.Position;
             Vector2 diff = currentTarget - Position;
@@ -864,7 +864,7 @@ namespace FreezeEverything.Actors.Enemies
             {
                 // Flying keeps the waypoint's own vertical sign so the boss rises or falls
                 // regardless of where the target is.
-                projectedDirection.Y = BAS.attacks[ActivityState].RelativePoints[currentWaypointIndex].Y;
+                projectedDirection.Y = AttackStrategy.attacks[ActivityState].RelativePoints[currentWaypointIndex].Y;
             }                
 
 
@@ -880,7 +880,7 @@ namespace FreezeEverything.Actors.Enemies
             }
             else
             {
-                remainingWaypointTime = BAS.attacks[ActivityState].Duration;
+                remainingWaypointTime = AttackStrategy.attacks[ActivityState].Duration;
             }
 
             System.Diagnostics.Debug.WriteLine("KBad: Setting next waypoint.  Next wp pos: {0} => {2}  Remaining wp time: {1}",

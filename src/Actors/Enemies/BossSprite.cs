@@ -138,9 +138,9 @@ namespace FreezeEverything.Actors.Enemies
             }
             else
             {
-                // Each non-looping state must have an entry in bossModel.BAS.attacks, including
-                // Frozen, Dead, Disappear and Reappear, or the lookup throws.
-                float movementTime = (float)bossModel.BAS.attacks[activityState].Duration.TotalMilliseconds;
+                // Each non-looping state must have an entry in bossModel.AttackStrategy.attacks,
+                // including Frozen, Dead, Disappear and Reappear, or the lookup throws.
+                float movementTime = (float)bossModel.AttackStrategy.attacks[activityState].Duration.TotalMilliseconds;
                 // The frame count assumes square frames laid out in a row: a 1100x220 sheet gives
                 // 5 frames.
                 float width = (float)Math.Round((double)texture.Width / (double)texture.Height);
