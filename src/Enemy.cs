@@ -322,7 +322,7 @@ namespace FreezeEverything
         /// The return value controls the ray: returning fraction clips it at the hit, and -1
         /// ignores this fixture and lets the ray keep going.
         /// </summary>
-        private float RayCastCallback(Fixture fixture, Vector2 point, Vector2 normal, float fraction)
+        private float ObstacleRayCastCallback(Fixture fixture, Vector2 point, Vector2 normal, float fraction)
         {
             if (fixture.Body.UserData is Tile || fixture.Body.UserData is Enemy)
             {
@@ -334,7 +334,7 @@ namespace FreezeEverything
         }
 
 
-        private float RayCastCallback2(Fixture fixture, Vector2 point, Vector2 normal, float fraction)
+        private float GroundAheadRayCastCallback(Fixture fixture, Vector2 point, Vector2 normal, float fraction)
         {
             if (fixture.Body.UserData is Tile)
             {
@@ -555,7 +555,7 @@ namespace FreezeEverything
                             Position.X + offsetX + offsetY,
                             Bounds.Top - 0.15f);
 
-                        physicsWorld.RayCast(RayCastCallback, point1, point2); // Will not catch vertices.
+                        physicsWorld.RayCast(ObstacleRayCastCallback, point1, point2); // Will not catch vertices.
 
                         offsetX = ModelWidth * widthScale / 4 * (Direction == ActorDirection.Right ? +1 : -1);
 
@@ -567,7 +567,7 @@ namespace FreezeEverything
                             Position.X + offsetX * 1.2f,
                             Bounds.Bottom - 0.1f);
 
-                        physicsWorld.RayCast(RayCastCallback2, point1, point2); // Will not catch vertices.
+                        physicsWorld.RayCast(GroundAheadRayCastCallback, point1, point2); // Will not catch vertices.
                         }
                         else
                         {
@@ -580,13 +580,13 @@ namespace FreezeEverything
                             Vector2 point1 = new Vector2(xAt, Position.Y + 0.5f);
 
                             Vector2 point2 = new Vector2(xPastAt, Position.Y - 0.1f);
-                            physicsWorld.RayCast(RayCastCallback, point1, point2); // Will not catch vertices.
+                            physicsWorld.RayCast(ObstacleRayCastCallback, point1, point2); // Will not catch vertices.
 
                             point1 = new Vector2(xAt, Bounds.Bottom + 0.1f);
                             point2 = new Vector2(xAt, Bounds.Bottom - 0.1f);
 
                             // Will catch vertices.
-                            physicsWorld.RayCast(RayCastCallback2, point1, point2);
+                            physicsWorld.RayCast(GroundAheadRayCastCallback, point1, point2);
                         }
 
                         // A wall or a missing ledge starts a one-second pause, after which the

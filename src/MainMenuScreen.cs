@@ -247,8 +247,8 @@ namespace FreezeEverything
                 bool isSelected = IsActive && (i == selectedEntry);
                 if (isSelected)
                 {
-                    float width = menuEntry.GetWidth(this) / 2f;
-                    Vector2 entryPosition = new Vector2(position.X - width, position.Y);
+                    float halfWidth = menuEntry.GetWidth(this) / 2f;
+                    Vector2 entryPosition = new Vector2(position.X - halfWidth, position.Y);
 
                     menuEntry.Draw(this, entryPosition, isSelected, gameTime);
                 }

@@ -292,20 +292,20 @@ namespace FreezeEverything
             float rightFeetX = Position.X + 0.15f;
 
             //cast left feet down
-            Vector2 p = new Vector2(leftFeetX, Bounds.Bottom);
+            Vector2 rayStart = new Vector2(leftFeetX, Bounds.Bottom);
             // The ray runs 0.1 down from the bottom of the bounds. Bottom - 0.1 points downward,
             // so this coordinate system has +Y up, which matches the positive jump impulse.
-            Vector2 p2 = new Vector2(leftFeetX, Bounds.Bottom - 0.1f);
+            Vector2 rayEnd = new Vector2(leftFeetX, Bounds.Bottom - 0.1f);
             
-            physicsWorld.RayCast(jumpRayCastCallback, p, p2);
+            physicsWorld.RayCast(jumpRayCastCallback, rayStart, rayEnd);
 
 
             //if no hit on left feet, check right feet
             if (!IsOnGround)
             {
-                p = new Vector2(rightFeetX, Bounds.Bottom);
-                p2 = new Vector2(rightFeetX, Bounds.Bottom - 0.1f);
-                physicsWorld.RayCast(jumpRayCastCallback, p, p2);
+                rayStart = new Vector2(rightFeetX, Bounds.Bottom);
+                rayEnd = new Vector2(rightFeetX, Bounds.Bottom - 0.1f);
+                physicsWorld.RayCast(jumpRayCastCallback, rayStart, rayEnd);
             }
 
             if (!isPlayerAlive)
@@ -403,8 +403,8 @@ namespace FreezeEverything
                  inputState.IsNewKeyPress(Keys.Up, controllerIndex, out player) ||
                  inputState.IsNewKeyPress(Keys.W, controllerIndex, out player)))
             {
-                Vector2 vec = new Vector2(0, JumpImpulse);
-                Body.ApplyLinearImpulse(ref vec);
+                Vector2 impulse = new Vector2(0, JumpImpulse);
+                Body.ApplyLinearImpulse(ref impulse);
                 // Picks one of two jump sounds from the parity of the wall-clock millisecond, a
                 // cheap 50/50 choice.
                 if (DateTime.Now.Millisecond % 2 == 0)

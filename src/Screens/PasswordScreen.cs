@@ -257,8 +257,8 @@ namespace FreezeEverything.Screens
 
         private void incrementCurrentCharacter()
         {
-            char returnChar = characterList[focusCharacter];
-            int nextChar = returnChar + 1;
+            char currentChar = characterList[focusCharacter];
+            int nextChar = currentChar + 1;
             // Letters wrap between 'A' (65) and 'Z' (90): stepping past Z returns to A, and before
             // A goes to Z.
             if (nextChar > 90)
@@ -271,8 +271,8 @@ namespace FreezeEverything.Screens
 
         private void decrementCurrentCharacter()
         {
-            char returnChar = characterList[focusCharacter];
-            int nextChar = returnChar - 1;
+            char currentChar = characterList[focusCharacter];
+            int nextChar = currentChar - 1;
             if (nextChar < 65)
             {
                 nextChar = 90;

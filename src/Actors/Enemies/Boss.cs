@@ -558,14 +558,14 @@ namespace FreezeEverything.Actors.Enemies
             {
                 // With about a 25% chance, and only when all players are alive, the boss reappears
                 // on the same side as its target instead of the opposite one.
-                bool alwaysMiddle = random.NextDouble() > 0.75 && targetedPlayers.All(p => p.IsPlayerAlive);
+                bool appearOnTargetSide = random.NextDouble() > 0.75 && targetedPlayers.All(p => p.IsPlayerAlive);
                 if (forceAppearRight)
                 {
                     // Only the reappear right after an eat or grab is forced to the right side.
                     forceAppearRight = false;
                     Position = new Vector2(17, 3);
                 }
-                else if (alwaysMiddle)
+                else if (appearOnTargetSide)
                 {
                     Position = currentTarget.X < 9.5 ? new Vector2(2, 3) : new Vector2(17, 3);
                 }

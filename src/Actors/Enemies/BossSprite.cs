@@ -143,12 +143,12 @@ namespace FreezeEverything.Actors.Enemies
                 float movementTime = (float)bossModel.AttackStrategy.attacks[activityState].Duration.TotalMilliseconds;
                 // The frame count assumes square frames laid out in a row: a 1100x220 sheet gives
                 // 5 frames.
-                float width = (float)Math.Round((double)texture.Width / (double)texture.Height);
+                float frameCount = (float)Math.Round((double)texture.Width / (double)texture.Height);
                 if (duration == null)
                 {
                     // The move's length is spread evenly over the frames; an 800 ms move over 5
                     // frames gives 0.16 s per frame.
-                    duration = movementTime / width / 1000;
+                    duration = movementTime / frameCount / 1000;
                 }
             }
 

@@ -78,13 +78,13 @@ namespace FreezeEverything.Actors.Enemies {
             midRangeDeathAnimation = getAnimation( repository + "HalfDisShot", 0.15f, false );
         }
 
-        Animation getAnimation( string animationName, float frameRate, bool isLooping ) {
+        Animation getAnimation( string animationName, float frameTime, bool isLooping ) {
             Texture2D texture = content.Load<Texture2D>( animationName );
             // Every animation of every kind shares this origin. Frames must be drawn around the
             // same pivot point.
             Vector2 origin = new Vector2( 48, 63 );
 
-            return new Animation( texture, frameRate, isLooping, origin );
+            return new Animation( texture, frameTime, isLooping, origin );
         }
 
         public override void Unload() {

@@ -51,23 +51,23 @@ namespace FreezeEverything.Actors.Projectiles
         public override void Load()
         {
             base.Load();
-            string myFolder, grumbles;
+            string myFolder, suffix;
             switch(ownrType)
             {
                 case BossSprite.BossType.GhostBaddie:
                     myFolder = "GhostBaddie";
-                    grumbles = "GB";
+                    suffix = "GB";
                     break;
 
                 case BossSprite.BossType.DeerBoss:
                     myFolder = "DeerBoss";
-                    grumbles = "DB";
+                    suffix = "DB";
                     break;
 
                 case BossSprite.BossType.KingBaddie:
                 default:
                     myFolder = "Boss";
-                    grumbles = "K";
+                    suffix = "K";
                     break;
             }
 

@@ -25,7 +25,7 @@ namespace FreezeEverything.Actors.Projectiles
         const float BLAST_DISTANCE = 1f;
         #endregion
 
-        float startX = 0;
+        float startCoordinate = 0;
         bool isDownPunch = false;
         public Punch(FarseerPhysics.Dynamics.World physicsWorld, Vector2 position, ActorDirection direction, PlayerType ownerType, PlayerIndex ownerIndex, bool isDownwardPunch)
             : base(physicsWorld, position, (isDownwardPunch) ? 0.6f : 0.06f , (isDownwardPunch) ? 0.06f : 0.5859375f, 0f)
@@ -35,7 +35,7 @@ namespace FreezeEverything.Actors.Projectiles
             OwnerIndex = ownerIndex;
             // Holds the start Y for a downward punch, so the range check measures along the axis
             // of travel.
-            startX = isDownwardPunch ? position.Y : position.X;
+            startCoordinate = isDownwardPunch ? position.Y : position.X;
             IsExpired = false;
 
             Body.IgnoreGravity = true;
@@ -117,7 +117,7 @@ namespace FreezeEverything.Actors.Projectiles
             {
                 // The punch ends once it travels more than 1.125 units downward or 1 unit sideways
                 // from its start.
-                if(Math.Abs(this.Position.Y - startX) > DOWN_PUNCH_DISTANCE)
+                if(Math.Abs(this.Position.Y - startCoordinate) > DOWN_PUNCH_DISTANCE)
                 {
                     IsExpired = true;
                     IsActiveInGame = false;
@@ -126,7 +126,7 @@ namespace FreezeEverything.Actors.Projectiles
             }
             else
             {
-                if (Math.Abs(this.Position.X - startX) > BLAST_DISTANCE)
+                if (Math.Abs(this.Position.X - startCoordinate) > BLAST_DISTANCE)
                 {
                     IsExpired = true;
                     IsActiveInGame = false;

@@ -107,12 +107,12 @@ namespace FreezeEverything.Actors.Props
         static FruitLoot()
         {
             // Square 0.4 units wide centred on the body, matching ModelWidth and ModelHeight.
-            Vertices loonyVertices = new Vertices();
-            loonyVertices.Add(new Vector2(0.2f, 0.2f));
-            loonyVertices.Add(new Vector2(-0.2f, 0.2f));
-            loonyVertices.Add(new Vector2(-0.2f, -0.2f));
-            loonyVertices.Add(new Vector2(0.2f, -0.2f));
-            FruitLootVertices = loonyVertices;
+            Vertices vertices = new Vertices();
+            vertices.Add(new Vector2(0.2f, 0.2f));
+            vertices.Add(new Vector2(-0.2f, 0.2f));
+            vertices.Add(new Vector2(-0.2f, -0.2f));
+            vertices.Add(new Vector2(0.2f, -0.2f));
+            FruitLootVertices = vertices;
         }
     }
 }

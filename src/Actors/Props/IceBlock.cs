@@ -15,7 +15,7 @@ namespace FreezeEverything.Actors.Props
     /// </summary>
     class IceBlock : PhysicsModel
     {
-        private bool ct;
+        private bool isCracked;
         private TimeSpan lifeTime = TimeSpan.Zero;
         public static readonly TimeSpan MaxLifeTime = TimeSpan.FromSeconds(5);
         private const Single iceBlockWidth = 1.35f;
@@ -27,11 +27,11 @@ namespace FreezeEverything.Actors.Props
         {
             get
             {
-                return ct;
+                return isCracked;
             }
             private set
             {
-                ct = value;
+                isCracked = value;
             }
         }
         
